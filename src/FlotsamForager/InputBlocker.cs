@@ -7,7 +7,6 @@
  */
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Rendering;
 using UnityEngine.UI;
 
 namespace FlotsamForager
