@@ -1,10 +1,11 @@
 /*
  * What each test starts from: the example's save loaded in English, the plug-in created as the
- * loader creates it, with the window closed and the filters at All. Afterwards the plug-in is
- * destroyed, which takes its patch away, and so is the save's interface. The tests share the
- * plug-in's static state, so they run one at a time.
+ * loader creates it, with the window closed, the scale at 1 and the filters at All. Afterwards
+ * the plug-in is destroyed, which takes its patch away, and so is the save's interface. The tests
+ * share the plug-in's static state, so they run one at a time.
  */
 using System;
+using System.Collections.Generic;
 using FlotsamForager.Example;
 using UnityEngine;
 using Xunit;
@@ -20,7 +21,7 @@ namespace FlotsamForager.Tests
         {
             Localization.CurrentLanguageLCID = 1033;
             Program.LoadSave();
-            Program.Start();
+            Program.Start().Config.Bind("UI", "Scale", 1f, "").Value = 1f;
             Plugin.KindFilter.Value = "";
             Plugin.StatusFilter.Value = 0;
         }
@@ -34,6 +35,9 @@ namespace FlotsamForager.Tests
 
         /// <summary>What the last frame drew, a line each.</summary>
         protected static string Drawn => string.Join("\n", GUI.Drawn);
+
+        /// <summary>The list's rows that the last frame drew.</summary>
+        protected static List<string> Rows() => GUI.Drawn.FindAll(l => l.StartsWith("[Go]") || l.StartsWith("[Target]"));
 
         /// <summary>Presses the hotkey in a frame of its own after one with no keys.</summary>
         protected static void Hotkey()
