@@ -15,22 +15,19 @@ namespace BepInEx
     {
         public string GUID { get; }
         public string Name { get; }
-        public string Version { get; }
 
         public BepInPlugin(string GUID, string Name, string Version)
         {
             this.GUID = GUID;
             this.Name = Name;
-            this.Version = Version;
         }
     }
 
+    /// <summary>The game's program that the plug-in is for; there is no process to check here.</summary>
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public class BepInProcess : Attribute
     {
-        public string ProcessName { get; }
-
-        public BepInProcess(string ProcessName) => this.ProcessName = ProcessName;
+        public BepInProcess(string ProcessName) { }
     }
 
     public abstract class BaseUnityPlugin : MonoBehaviour

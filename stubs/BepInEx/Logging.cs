@@ -8,14 +8,14 @@ namespace BepInEx.Logging
 {
     public class ManualLogSource
     {
-        public string SourceName { get; }
+        readonly string sourceName;
 
-        public ManualLogSource(string sourceName) => SourceName = sourceName;
+        public ManualLogSource(string sourceName) => this.sourceName = sourceName;
 
         public void LogError(object data) => Log("Error", data);
         public void LogWarning(object data) => Log("Warning", data);
         public void LogInfo(object data) => Log("Info", data);
 
-        void Log(string level, object data) => Console.WriteLine($"[{level,-7}:{SourceName}] {data}");
+        void Log(string level, object data) => Console.WriteLine($"[{level,-7}:{sourceName}] {data}");
     }
 }
