@@ -3,6 +3,8 @@
  * kind and status filters, the target, the star-map box, closing, placement and scale, and the
  * row cap.
  */
+using System;
+using System.IO;
 using System.Reflection;
 using FlotsamForager.Example;
 using UnityEngine;
@@ -82,6 +84,16 @@ namespace FlotsamForager.Tests
             for (var i = 0; i < 31; i++) Program.Frame();
             Assert.Contains("Found 3 of 8.", Drawn);
             Assert.Equal("[Go] | Drifting stump | not found | 0.5 AU | Cinder Reach (1.5 AU) | collect now", Rows()[0]);
+
+            // Closed, it surveys nothing: a survey now would fail on the missing table and log it.
+            Hotkey();
+            LDB.doodads.dataArray = null;
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try { for (var i = 0; i < 61; i++) Program.Frame(); }
+            finally { Console.SetOut(console); }
+            Assert.Equal("", log.ToString());
         }
 
         [Fact]
