@@ -141,13 +141,9 @@ namespace UnityEngine
                 if (c is T found) into.Add(found);
             foreach (var child in t.children) Collect(child, includeInactive, into);
         }
-
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
     }
 
-    public class Behaviour : Component { }
-
-    public class MonoBehaviour : Behaviour { }
+    public class MonoBehaviour : Component { }
 
     public class Transform : Component
     {
@@ -181,9 +177,9 @@ namespace UnityEngine
         public Vector2 anchorMin, anchorMax, pivot, sizeDelta;
     }
 
-    public class Camera : Behaviour { }
+    public class Camera : Component { }
 
-    public class Canvas : Behaviour
+    public class Canvas : Component
     {
         public RenderMode renderMode;
         public Camera worldCamera;

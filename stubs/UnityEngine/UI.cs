@@ -4,13 +4,13 @@
  */
 namespace UnityEngine.UI
 {
-    public class Image : Behaviour
+    public class Image : Component
     {
         public Color color = Color.white;
         public bool raycastTarget = true;
     }
 
-    public class Text : Behaviour
+    public class Text : Component
     {
         public Font font;
     }
