@@ -154,8 +154,14 @@ namespace UnityEngine
 
         /// <summary>The position in the root's space: the local positions added up the parents.</summary>
         internal Vector3 position
-            => parent == null ? localPosition
-                : new Vector3(parent.position.x + localPosition.x, parent.position.y + localPosition.y, parent.position.z + localPosition.z);
+        {
+            get
+            {
+                if (parent == null) return localPosition;
+                var p = parent.position;
+                return new Vector3(p.x + localPosition.x, p.y + localPosition.y, p.z + localPosition.z);
+            }
+        }
 
         public void SetParent(Transform p, bool worldPositionStays)
         {
