@@ -61,6 +61,14 @@ namespace FlotsamForager.Example
             Time.unscaledTime += 1f / 60f;
         }
 
+        /// <summary>A frame in which the nth control with this text is clicked.</summary>
+        public static void Click(string text, int which = 1)
+        {
+            GUI.ClickText = text;
+            GUI.ClickIndex = which;
+            Frame();
+        }
+
         static void Act(string[] words)
         {
             switch (words[0])
@@ -70,9 +78,7 @@ namespace FlotsamForager.Example
                 case "click":
                     // A last word that is a number says which of the controls with that text.
                     var n = words.Length > 2 && int.TryParse(words[^1], out var which) ? which : 0;
-                    GUI.ClickText = string.Join(" ", words.Skip(1).Take(words.Length - (n > 0 ? 2 : 1)));
-                    GUI.ClickIndex = Math.Max(1, n);
-                    Frame();
+                    Click(string.Join(" ", words.Skip(1).Take(words.Length - (n > 0 ? 2 : 1))), Math.Max(1, n));
                     break;
                 case "drag": GUI.Drag = new Vector2(float.Parse(words[1]), float.Parse(words[2])); Frame(); break;
                 case "wait":

@@ -3,8 +3,6 @@
  * kind and status filters, the target, the star-map box, closing, placement and scale, and the
  * row cap.
  */
-using System;
-using System.IO;
 using System.Reflection;
 using FlotsamForager.Example;
 using UnityEngine;
@@ -67,7 +65,7 @@ namespace FlotsamForager.Tests
             Assert.Equal(200, Rows().Count);
             Assert.Contains("Showing the nearest 200 of 250.", Drawn);
 
-            Click("Found");
+            Program.Click("Found");
             Assert.Empty(Rows());
             Assert.Contains("Nothing matches.", Drawn);
         }
@@ -88,28 +86,23 @@ namespace FlotsamForager.Tests
             // Closed, it surveys nothing: a survey now would fail on the missing table and log it.
             Hotkey();
             LDB.doodads.dataArray = null;
-            var log = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
-            try { for (var i = 0; i < 61; i++) Program.Frame(); }
-            finally { Console.SetOut(console); }
-            Assert.Equal("", log.ToString());
+            Assert.Equal("", Logged(61));
         }
 
         [Fact]
         public void Kind_filter_keeps_one_kind_saves_it_and_tells_what_a_collection_gives()
         {
             Hotkey();
-            Click("Drifting stump");
+            Program.Click("Drifting stump");
             Assert.Equal("Drifting stump", Plugin.KindFilter.Value);
             Assert.Equal(3, Rows().Count);
             Assert.All(Rows(), r => Assert.Contains("| Drifting stump |", r));
             Assert.Contains("Each collection gives: 2 Sweetroot, 1 Foldedbark (again after 1 h 30 min).", Drawn);
-            Click("Ice floe");
+            Program.Click("Ice floe");
             Assert.Contains("Each collection gives: 3 Rimefern (once only).", Drawn);
-            Click("Void shell");
+            Program.Click("Void shell");
             Assert.Contains("Each collection gives: 1 Glasscap (no cooldown).", Drawn);
-            Click("All");
+            Program.Click("All");
             Assert.Equal("", Plugin.KindFilter.Value);
             Assert.Equal(8, Rows().Count);
 
@@ -126,15 +119,15 @@ namespace FlotsamForager.Tests
         {
             GameMain.gameScenario.doodadManager.doodadObjPool[7].cooldownTicks = 600;
             Hotkey();
-            Click("Not found");
+            Program.Click("Not found");
             Assert.Equal(1, Plugin.StatusFilter.Value);
             Assert.Equal(4, Rows().Count);
             Assert.All(Rows(), r => Assert.DoesNotContain("| found |", r));
-            Click("Found");
+            Program.Click("Found");
             Assert.Equal(4, Rows().Count);
             Assert.All(Rows(), r => Assert.Contains("| found |", r));
             // Ready to collect keeps the rows with no time left, even against the game's own answer.
-            Click("Ready to collect");
+            Program.Click("Ready to collect");
             Assert.Equal(4, Rows().Count);
             Assert.All(Rows(), r => Assert.True(r.EndsWith("| ready") || r.EndsWith("| collect now")));
 
@@ -148,17 +141,17 @@ namespace FlotsamForager.Tests
         public void Go_sets_the_navigation_target_and_Target_or_Clear_takes_it_back()
         {
             Hotkey();
-            Click("Go", 2);
+            Program.Click("Go", 2);
             Assert.Equal(2, Objects.Target);
             Assert.Contains("Found 4 of 8. | Target: Drifting stump, 2.0 AU | [Clear]", Drawn);
             Assert.StartsWith("[Target] | Drifting stump | found | 2.0 AU", Rows()[1]);
-            Click("Target");
+            Program.Click("Target");
             Assert.Equal(0, Objects.Target);
             Assert.DoesNotContain("Target:", Drawn);
 
-            Click("Go", 3);
+            Program.Click("Go", 3);
             Assert.Equal(9, Objects.Target);
-            Click("Clear");
+            Program.Click("Clear");
             Assert.Equal(0, GameMain.mainPlayer.navigation.indicatorDoodadObjId);
         }
 
@@ -166,9 +159,9 @@ namespace FlotsamForager.Tests
         public void Star_map_box_switches_between_all_and_planets_only()
         {
             Hotkey();
-            Click("Star map: show all detected small celestial bodies");
+            Program.Click("Star map: show all detected small celestial bodies");
             Assert.Equal(EStarmapDoodadDisplayMode.OnlyPlanetStaticDoodad, GameMain.data.preferences.starmapDoodadDisplayMode);
-            Click("Star map: show all detected small celestial bodies");
+            Program.Click("Star map: show all detected small celestial bodies");
             Assert.Equal(EStarmapDoodadDisplayMode.All, GameMain.data.preferences.starmapDoodadDisplayMode);
         }
 
@@ -176,7 +169,7 @@ namespace FlotsamForager.Tests
         public void Close_and_escape_close_the_window_but_escape_is_left_alone_when_closed_or_paused()
         {
             Hotkey();
-            Click("Close");
+            Program.Click("Close");
             Assert.False(FinderWindow.Open);
 
             Program.Frame(KeyCode.Escape);
@@ -197,7 +190,7 @@ namespace FlotsamForager.Tests
         public void Window_is_scaled_centred_once_dragged_kept_inside_and_drawn_only_in_game()
         {
             typeof(FinderWindow).GetField("placed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-            Program.Loader.GetComponent<Plugin>().Config.Bind("UI", "Scale", 1f, "").Value = 2f;
+            Scale.Value = 2f;
             var skin = GUI.skin;
             var matrix = GUI.matrix;
             Hotkey();

@@ -6,6 +6,8 @@
  */
 using System;
 using System.Collections.Generic;
+using System.IO;
+using BepInEx.Configuration;
 using FlotsamForager.Example;
 using UnityEngine;
 using Xunit;
@@ -21,7 +23,8 @@ namespace FlotsamForager.Tests
         {
             Localization.CurrentLanguageLCID = 1033;
             Program.LoadSave();
-            Program.Start().Config.Bind("UI", "Scale", 1f, "").Value = 1f;
+            Program.Start();
+            Scale.Value = 1f;
             Plugin.KindFilter.Value = "";
             Plugin.StatusFilter.Value = 0;
         }
@@ -46,11 +49,18 @@ namespace FlotsamForager.Tests
             Program.Frame(KeyCode.LeftControl, KeyCode.LeftShift, KeyCode.N);
         }
 
-        protected static void Click(string text, int which = 1)
+        /// <summary>The plug-in's UI.Scale setting.</summary>
+        protected static ConfigEntry<float> Scale => Program.Loader.GetComponent<Plugin>().Config.Bind("UI", "Scale", 1f, "");
+
+        /// <summary>Runs frames and returns what was logged to the console meanwhile.</summary>
+        protected static string Logged(int frames)
         {
-            GUI.ClickText = text;
-            GUI.ClickIndex = which;
-            Program.Frame();
+            var log = new StringWriter();
+            var console = Console.Out;
+            Console.SetOut(log);
+            try { for (var i = 0; i < frames; i++) Program.Frame(); }
+            finally { Console.SetOut(console); }
+            return log.ToString();
         }
     }
 }

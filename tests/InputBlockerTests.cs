@@ -15,7 +15,7 @@ namespace FlotsamForager.Tests
         [Fact]
         public void Blocker_covers_the_scaled_window_hides_when_it_closes_and_is_rebuilt_once_destroyed()
         {
-            Program.Loader.GetComponent<Plugin>().Config.Bind("UI", "Scale", 1f, "").Value = 2f;
+            Scale.Value = 2f;
             Hotkey();
             Program.Frame();
             var canvas = UIRoot.instance.uiGame.GetComponentInParent<Canvas>();

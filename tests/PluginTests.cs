@@ -2,8 +2,6 @@
  * The plug-in as the loader starts it: its settings, the scale clamp, the Escape patch and its
  * removal, and a failing frame that is logged while later frames go on.
  */
-using System;
-using System.IO;
 using BepInEx.Configuration;
 using FlotsamForager.Example;
 using HarmonyLib;
@@ -45,13 +43,9 @@ namespace FlotsamForager.Tests
             Hotkey();
             var game = UIRoot.instance.uiGame;
             UIRoot.instance.uiGame = null;
-            var log = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
-            try { Program.Frame(); }
-            finally { Console.SetOut(console); }
-            Assert.Contains("NullReferenceException", log.ToString());
-            Assert.Contains("FlotsamForager window failed", log.ToString());
+            var log = Logged(1);
+            Assert.Contains("NullReferenceException", log);
+            Assert.Contains("FlotsamForager window failed", log);
 
             UIRoot.instance.uiGame = game;
             Program.Frame();
