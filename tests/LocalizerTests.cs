@@ -37,11 +37,16 @@ namespace FlotsamForager.Tests
         {
             Localization.CurrentLanguageLCID = 1036;
             var french = GameSkin.Skin;
+            var frenchCheck = GameSkin.CheckOn;
             Assert.Equal("Vessel Sans", french.font.name);
             Localization.CurrentLanguageLCID = 1049;
             var russian = GameSkin.Skin;
             Assert.NotSame(french, russian);
+            Assert.True(french == null && frenchCheck == null);
             Assert.Equal("Segoe UI", russian.font.name);
+            Localization.CurrentLanguageLCID = 1033;
+            Assert.NotSame(russian, GameSkin.Skin);
+            Assert.True(russian.font == null);
         }
 
         [Fact]

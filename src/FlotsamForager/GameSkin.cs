@@ -39,13 +39,18 @@ namespace FlotsamForager
         /// </summary>
         private static GUISkin skin;
         /// <summary>
-        /// Holds every texture Make creates; entries are only ever added.
+        /// Holds every texture Make creates for the current skin; a rebuild destroys and clears
+        /// them.
         /// </summary>
         private static readonly List<Texture2D> textures = new List<Texture2D>();
         /// <summary>
         /// Starts at -1, which matches no Lang value, so the first read of Skin always builds.
         /// </summary>
         private static Localizer.Lang builtFor = (Localizer.Lang)(-1);
+        /// <summary>
+        /// The system font made for the current skin, if any; a rebuild destroys it.
+        /// </summary>
+        private static Font osFont;
 
         /// <summary>
         /// These styles and textures are set only by Build, so they are null until Skin has been
@@ -77,6 +82,12 @@ namespace FlotsamForager
 
         private static void Build()
         {
+            // A rebuild frees the previous copy, its system font and its textures, which would
+            // otherwise stay for the session.
+            if (skin != null) UnityEngine.Object.Destroy(skin);
+            if (osFont != null) UnityEngine.Object.Destroy(osFont);
+            foreach (var old in textures) UnityEngine.Object.Destroy(old);
+            textures.Clear();
             // Cloning leaves the active GUI.skin untouched; every change below lands only on the
             // copy.
             skin = UnityEngine.Object.Instantiate(GUI.skin);
@@ -91,7 +102,7 @@ namespace FlotsamForager
             // kept even when it is null; for the others, a null OsFont result also keeps the game
             // font.
             if (!CanDraw(GameFont, Probe(builtFor)))
-                GameFont = OsFont(builtFor) ?? GameFont;
+                GameFont = (osFont = OsFont(builtFor)) ?? GameFont;
             // With no font found, the cloned skin keeps the font it already had.
             if (GameFont != null) skin.font = GameFont;
             // The text cursor is solid accent, and selected text gets a 35%-alpha wash of it.
