@@ -59,7 +59,7 @@ internal static class FinderWindow
     /// <summary>
     /// Built on the first Draw and reused afterwards; dim being null means they are not built yet.
     /// </summary>
-    private static GUIStyle dim, right, good, header2;
+    private static GUIStyle dim, right, good, columnHeader;
 
     public static bool Open => open;
 
@@ -155,7 +155,7 @@ internal static class FinderWindow
         }
         GUISkin saved = GUI.skin;
         GUI.skin = GameSkin.Skin;
-        Matrix4x4 saved_matrix = GUI.matrix;
+        Matrix4x4 savedMatrix = GUI.matrix;
         float s = Scale;
         GUI.matrix = Matrix4x4.TRS(Vector3.zero, Quaternion.identity, new Vector3(s, s, 1f));
         try
@@ -166,7 +166,7 @@ internal static class FinderWindow
                 right = new GUIStyle(GameSkin.DimLabel) { alignment = TextAnchor.MiddleRight };
                 good = new GUIStyle(GameSkin.DimLabel);
                 good.normal.textColor = new Color(0.55f, 1f, 0.6f);
-                header2 = new GUIStyle(GameSkin.DimLabel) { fontStyle = FontStyle.Bold };
+                columnHeader = new GUIStyle(GameSkin.DimLabel) { fontStyle = FontStyle.Bold };
             }
             // Virtual screen size under the scale matrix; 1920x1080 at 1.5 gives 1280x720, so the
             // window is 860 by min(680, 640) = 640.
@@ -182,7 +182,7 @@ internal static class FinderWindow
         }
         finally
         {
-            GUI.matrix = saved_matrix;
+            GUI.matrix = savedMatrix;
             GUI.skin = saved;
         }
     }
@@ -204,7 +204,7 @@ internal static class FinderWindow
         int target = Objects.Target;
         // marked is null when no surveyed row has the target id, and then no target label or Clear
         // button is drawn.
-        Objects.Row marked = all.Find((Objects.Row r) => r.ObjId == target);
+        Objects.Row marked = all.Find(r => r.ObjId == target);
 
         GUILayout.BeginHorizontal();
         GUILayout.Label(Localizer.Localize($"Found {found} of {all.Count}.", $"已发现 {found} / {all.Count}。"),
@@ -286,11 +286,11 @@ internal static class FinderWindow
         GUILayout.BeginHorizontal();
         // Blank 64-unit cell that lines the headings up with the 60-wide button column.
         GUILayout.Label("", GUILayout.Width(64f));
-        GUILayout.Label(Localizer.Localize("Object", "物体"), header2, GUILayout.Width(200f));
-        GUILayout.Label(Localizer.Localize("State", "状态"), header2, GUILayout.Width(100f));
-        GUILayout.Label(Localizer.Localize("Distance", "距离"), header2, GUILayout.Width(90f));
-        GUILayout.Label(Localizer.Localize("Near star", "附近恒星"), header2, GUILayout.Width(250f));
-        GUILayout.Label(Localizer.Localize("Collect", "收集"), header2, GUILayout.ExpandWidth(true));
+        GUILayout.Label(Localizer.Localize("Object", "物体"), columnHeader, GUILayout.Width(200f));
+        GUILayout.Label(Localizer.Localize("State", "状态"), columnHeader, GUILayout.Width(100f));
+        GUILayout.Label(Localizer.Localize("Distance", "距离"), columnHeader, GUILayout.Width(90f));
+        GUILayout.Label(Localizer.Localize("Near star", "附近恒星"), columnHeader, GUILayout.Width(250f));
+        GUILayout.Label(Localizer.Localize("Collect", "收集"), columnHeader, GUILayout.ExpandWidth(true));
         GUILayout.EndHorizontal();
 
         scroll = GUILayout.BeginScrollView(scroll, false, false, GUIStyle.none, GUI.skin.verticalScrollbar,
@@ -342,12 +342,12 @@ internal static class FinderWindow
             GUILayout.Label(Localizer.Localize($"{r.Star} ({Objects.Distance(r.StarDist)})", $"{r.Star}（{Objects.Distance(r.StarDist)}）"), dim, GUILayout.Width(250f));
             // If CanCollect, the row shows collect now; otherwise long.MaxValue shows collected,
             // zero or less shows ready, and anything else shows the remaining game time.
-            string status2 = !r.CanCollect
+            string collectState = !r.CanCollect
                 ? r.CooldownTicks == long.MaxValue
                     ? Localizer.Localize("collected", "已收集")
                     : r.CooldownTicks <= 0 ? Localizer.Localize("ready", "就绪") : Localizer.Localize($"in {Objects.GameTime(r.CooldownTicks)}", $"{Objects.GameTime(r.CooldownTicks)} 后")
                 : Localizer.Localize("collect now", "现在可收集");
-            GUILayout.Label(status2, r.CanCollect || r.CooldownTicks == 0 ? good : dim,
+            GUILayout.Label(collectState, r.CanCollect || r.CooldownTicks == 0 ? good : dim,
                 GUILayout.ExpandWidth(true));
             GUILayout.EndHorizontal();
         }
