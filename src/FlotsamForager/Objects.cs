@@ -161,12 +161,12 @@ namespace FlotsamForager
         }
 
         /// <summary>
-        /// Below 4e4 * 6 = 240000 m (six AU) it prints AU to one decimal place, otherwise light
+        /// Below 6 * AU = 240000 m (six AU) it prints AU to one decimal place, otherwise light
         /// years. One LY is 60 AU here, so 240000 m reads as 0.10 LY.
         /// </summary>
         internal static string Distance(double m)
-            => m < 4e4 * 6 ? Localizer.Localize($"{m / AU:0.0} AU", $"{m / AU:0.0} AU")
-                           : Localizer.Localize($"{m / LY:0.00} LY", $"{m / LY:0.00} 光年");
+            => m < 6 * AU ? Localizer.Localize($"{m / AU:0.0} AU", $"{m / AU:0.0} AU")
+                          : Localizer.Localize($"{m / LY:0.00} LY", $"{m / LY:0.00} 光年");
 
         internal static string GameTime(long ticks)
         {
