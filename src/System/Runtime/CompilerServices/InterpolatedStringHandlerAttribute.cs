@@ -9,7 +9,4 @@ namespace System.Runtime.CompilerServices;
 [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct, AllowMultiple = false, Inherited = false)]
 internal sealed class InterpolatedStringHandlerAttribute : Attribute
 {
-    public InterpolatedStringHandlerAttribute()
-    {
-    }
 }
