@@ -12,8 +12,6 @@ namespace FlotsamForager.Tests
 {
     public class FinderWindowTests : Game
     {
-        const double AU = Objects.AU;
-
         [Fact]
         public void Hotkey_opens_and_closes_the_window_only_in_a_running_game_with_a_player()
         {

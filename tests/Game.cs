@@ -19,6 +19,9 @@ namespace FlotsamForager.Tests
 {
     public abstract class Game : IDisposable
     {
+        /// <summary>Metres to an AU, as the window measures.</summary>
+        protected const double AU = Objects.AU;
+
         protected Game()
         {
             Localization.CurrentLanguageLCID = 1033;

@@ -10,8 +10,6 @@ namespace FlotsamForager.Tests
 {
     public class ObjectsTests : Game
     {
-        const double AU = Objects.AU;
-
         [Fact]
         public void Survey_skips_unused_slots_and_measures_from_the_spawn_point_and_to_the_orbited_or_nearest_star()
         {
